@@ -27,6 +27,8 @@ public class AgentTests
             new TaskListInfo { Header = "Work", Items = new() { Item("Past", -5), Item("Just past", -0.5) } },
         };
         Assert.Equal(("Toast: Soon: note\nToast: Just past: note\n", TimeSpan.FromSeconds(30)), RunAgent());
+        // A task already toasted is not toasted again on the next run.
+        Assert.Equal(("", TimeSpan.FromSeconds(30)), RunAgent());
     }
 
     [Fact]
